@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// JsonUtility cannot read or write a top-level array, so arrays go through a wrapper object under
+/// the key "Items".
+/// </summary>
+public static class JsonHelper {
+    public static T[] FromJson<T>(string json)
+    {
+        Wrapper<T> wrapper = JsonUtility.FromJson<Wrapper<T>>(json);
+        return wrapper.Items;
+    }
+
+    public static string ToJson<T>(T[] array)
+    {
+        Wrapper<T> wrapper = new Wrapper<T>();
+        wrapper.Items = array;
+        return JsonUtility.ToJson(wrapper);
+    }
+
+    public static string ToJson<T>(T[] array, bool prettyPrint)
+    {
+        Wrapper<T> wrapper = new Wrapper<T>();
+        wrapper.Items = array;
+        return JsonUtility.ToJson(wrapper, prettyPrint);
+    }
+
+	[System.Serializable]
+	private class Wrapper<T> {
+		public T[] Items;
+	}
+}
