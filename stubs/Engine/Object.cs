@@ -70,13 +70,13 @@ namespace UnityEngine
             using (EngineLoop.DeferAwake())
             {
                 clone = CloneTree(source, map);
-                clone.name = source.name + " (Clone)";
-                clone.transform.SetParent(parent, false);
-                clone.transform.position = position;
                 foreach (var pair in map)
                 {
                     if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
                 }
+                clone.name = source.name + " (Clone)";
+                clone.transform.SetParent(parent, false);
+                clone.transform.position = position;
             }
             return clone;
         }
@@ -108,7 +108,7 @@ namespace UnityEngine
                 bool engineType = type.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsInitOnly || (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (field.IsInitOnly || field.Name == "parentValue" || (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
                     field.SetValue(to, Repoint(field.GetValue(from), map));
                 }
             }

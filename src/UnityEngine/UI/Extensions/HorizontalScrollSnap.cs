@@ -152,8 +152,8 @@ namespace UnityEngine.UI.Extensions
 					if (_journeyLength > 0)
 					{
 						_lerp = true;
-						_currentScreen = _lerp_target;
 					}
+					_currentScreen = _lerp_target;
 				}
 			}
 
