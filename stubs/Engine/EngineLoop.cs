@@ -71,6 +71,8 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.frameCount = 0;
             GUI.labels.Clear();
+            Advertisements.Advertisement.isInitialized = false;
+            Social.Reset();
         }
 
         public static void Frame()

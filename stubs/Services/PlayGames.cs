@@ -94,6 +94,14 @@ namespace UnityEngine
         {
             _localPlayer.authenticated = false;
         }
+
+        // A new start of the program: signed out, nothing reported yet.
+        internal static void Reset()
+        {
+            SignOut();
+            ReportedScores.Clear();
+            ReportedAchievements.Clear();
+        }
     }
 }
 
