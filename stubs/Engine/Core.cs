@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Path.GetTempPath(), "unity-cache-" + System.Environment.ProcessId);
+                string path = Path.Combine(Path.GetTempPath(), "unity-cache");
                 Directory.CreateDirectory(path);
                 return path;
             }
