@@ -164,7 +164,7 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive) =>
             maxExclusive > minInclusive ? random.Next(minInclusive, maxExclusive) : minInclusive;
         public static float Range(float minInclusive, float maxInclusive) =>
-            minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
+            minInclusive + (float)(random.Next() / (double)(int.MaxValue - 1)) * (maxInclusive - minInclusive);
     }
 
     public struct Keyframe
