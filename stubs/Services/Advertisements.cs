@@ -32,12 +32,6 @@ namespace UnityEngine.Advertisements
             _values[key] = value;
         }
 
-        public object Get(string key)
-        {
-            object value;
-            return _values.TryGetValue(key, out value) ? value : null;
-        }
-
         internal IEnumerable<KeyValuePair<string, object>> Values
         {
             get { return _values; }
