@@ -105,8 +105,7 @@ public class Scene01
     void Create(bool testMode)
     {
         prefabs = Obj("Prefabs", null, false);
-        Add<EventSystem>(Obj("EventSystem"));
-        EventSystem.current = Object.FindObjectOfType<EventSystem>();
+        EventSystem.current = Add<EventSystem>(Obj("EventSystem"));
 
         // Directors. BlocksDirector is added before MainDirector, whose Start reads its list.
         var blocksObj = Obj("BlocksDirector");

@@ -141,11 +141,11 @@ namespace UnityEngine
             return png.ToArray();
         }
 
-        /// <summary>Reads a PNG of 8-bit RGB or RGBA rows without filters, as EncodeToPNG writes them.</summary>
+        /// <summary>Reads a PNG of 8-bit RGB rows without filters, as EncodeToPNG writes them.</summary>
         public bool LoadImage(byte[] data)
         {
             if (data.Length < 33 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-            int w = ReadInt(data, 16), h = ReadInt(data, 20), channels = data[25] == 6 ? 4 : 3;
+            int w = ReadInt(data, 16), h = ReadInt(data, 20);
             var idat = new MemoryStream();
             for (int pos = 8; pos + 8 <= data.Length;)
             {
@@ -164,7 +164,7 @@ namespace UnityEngine
             {
                 for (int x = 0; x < w; x++)
                 {
-                    int i = y * (w * channels + 1) + 1 + x * channels;
+                    int i = y * (w * 3 + 1) + 1 + x * 3;
                     pixels[(h - 1 - y) * w + x] = new Color(bytes[i] / 255f, bytes[i + 1] / 255f, bytes[i + 2] / 255f);
                 }
             }

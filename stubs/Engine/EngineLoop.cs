@@ -30,7 +30,6 @@ namespace UnityEngine
         internal bool done, endOfFrame;
         internal int frame;
         internal float resumeAt;
-        internal Coroutine waitFor;
     }
 
     public static class EngineLoop
@@ -231,7 +230,6 @@ namespace UnityEngine
             c.frame = Time.frameCount;
             c.endOfFrame = current is WaitForEndOfFrame;
             c.resumeAt = current is WaitForSeconds w ? Time.time + w.seconds - 1e-4f : 0;
-            c.waitFor = current as Coroutine ?? (current is IEnumerator nested ? StartCoroutine(c.owner, nested) : null);
         }
 
         static void RunCoroutines(bool endOfFrame)
@@ -245,7 +243,7 @@ namespace UnityEngine
                     continue;
                 }
                 if (c.endOfFrame != endOfFrame || (!endOfFrame && c.frame >= Time.frameCount)) continue;
-                if (Time.time < c.resumeAt || (c.waitFor != null && !c.waitFor.done)) continue;
+                if (Time.time < c.resumeAt) continue;
                 Step(c);
             }
         }

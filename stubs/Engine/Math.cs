@@ -76,7 +76,6 @@ namespace UnityEngine
         public Vector3 eulerAngles;
 
         public static Quaternion identity => new Quaternion();
-        public static Quaternion Euler(Vector3 euler) => new Quaternion { eulerAngles = euler };
     }
 
     public struct Rect
@@ -97,7 +96,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color a, Color b, float t)
         {

@@ -42,26 +42,11 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object =>
             EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
-            return Pick(original, Clone(source, null, source.transform.position));
-        }
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
+            Clone(original, null, position);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
-            return Pick(original, Clone(source, null, position));
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
-            return Pick(original, Clone(source, parent, parent.position + source.transform.localPosition));
-        }
-
-        static T Pick<T>(T original, GameObject clone) where T : Object =>
-            original is GameObject ? (T)(object)clone : (T)(object)clone.GetComponent(original.GetType());
+        public static GameObject Instantiate(GameObject original, Transform parent) =>
+            Clone(original, parent, parent.position + original.transform.localPosition);
 
         static GameObject Clone(GameObject source, Transform parent, Vector3 position)
         {
@@ -230,7 +215,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -263,11 +247,7 @@ namespace UnityEngine
             set => localPosition = parentValue == null ? value : value - parentValue.position;
         }
 
-        public Quaternion rotation
-        {
-            get => Quaternion.Euler(eulerAngles);
-            set => eulerAngles = value.eulerAngles;
-        }
+        public Quaternion rotation => new Quaternion { eulerAngles = eulerAngles };
 
         public Vector3 right
         {
@@ -278,7 +258,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }

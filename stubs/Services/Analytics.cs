@@ -5,32 +5,27 @@ using System.Globalization;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult
-    {
-        Ok
-    }
-
     public static class AnalyticsEvent
     {
-        public static AnalyticsResult GameStart(IDictionary<string, object> eventData = null)
+        public static void GameStart(IDictionary<string, object> eventData = null)
         {
-            return Analytics.Print("GameStart", null, eventData);
+            Analytics.Print("GameStart", null, eventData);
         }
 
-        public static AnalyticsResult LevelFail(string levelName, IDictionary<string, object> eventData = null)
+        public static void LevelFail(string levelName, IDictionary<string, object> eventData = null)
         {
-            return Analytics.Print("LevelFail", "level_name=" + levelName, eventData);
+            Analytics.Print("LevelFail", "level_name=" + levelName, eventData);
         }
     }
 
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            return Print(customEventName, null, eventData);
+            Print(customEventName, null, eventData);
         }
 
-        internal static AnalyticsResult Print(string eventName, string firstValue, IDictionary<string, object> eventData)
+        internal static void Print(string eventName, string firstValue, IDictionary<string, object> eventData)
         {
             string line = "[analytics] " + eventName;
             if (firstValue != null)
@@ -45,7 +40,6 @@ namespace UnityEngine.Analytics
                 }
             }
             System.Console.WriteLine(line);
-            return AnalyticsResult.Ok;
         }
     }
 }

@@ -14,11 +14,6 @@ namespace UnityEngine.SocialPlatforms
 
         void Authenticate(System.Action<bool> callback);
     }
-
-    public interface ISocialPlatform
-    {
-        ILocalUser localUser { get; }
-    }
 }
 
 namespace UnityEngine.SocialPlatforms.GameCenter
@@ -53,9 +48,6 @@ namespace UnityEngine
         // What was reported while signed in, in order; kept for the tests to read.
         public static readonly List<(string leaderboardId, long score)> ReportedScores = new List<(string, long)>();
         public static readonly List<(string achievementId, double progress)> ReportedAchievements = new List<(string, double)>();
-
-        // The platform that PlayGamesPlatform.Activate() made active (null before that).
-        public static ISocialPlatform Active { get; set; }
 
         public static ILocalUser localUser
         {
@@ -124,7 +116,7 @@ namespace GooglePlayGames
     using GooglePlayGames.BasicApi;
     using UnityEngine;
 
-    public class PlayGamesPlatform : ISocialPlatform
+    public class PlayGamesPlatform
     {
         private static PlayGamesPlatform _instance;
 
@@ -142,11 +134,6 @@ namespace GooglePlayGames
             }
         }
 
-        public ILocalUser localUser
-        {
-            get { return Social.localUser; }
-        }
-
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
             _instance = new PlayGamesPlatform();
@@ -155,7 +142,6 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate()
         {
-            Social.Active = Instance;
             System.Console.WriteLine("[play-games] Activate");
             return Instance;
         }
