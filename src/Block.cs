@@ -45,8 +45,7 @@ public class Block : MonoBehaviour {
         blockHealth = health;
         gradient = m_gradient;
 
-        // Spawned tiles pass zero lerp time, though the colour coroutines still animate over a
-        // fixed 0.1 seconds.
+        // Spawned tiles pass zero lerp time, so their colour is set at once.
         SetColor(true);
         AnimateScaleChange();
         SetIdleAnimation(true);
@@ -225,9 +224,9 @@ public class Block : MonoBehaviour {
 
         // Both tweens start from the mesh's current colour, so top sprites snap to that colour
         // before blending.
-        StartCoroutine(AnimateMeshColor(spriteMesh.color, newColor, .1f, .1f, colorAnimationCurve));
+        StartCoroutine(AnimateMeshColor(spriteMesh.color, newColor, colorLerpTime, colorLerpTime, colorAnimationCurve));
         foreach (SpriteRenderer topSprite in blockTopSprites) {
-            StartCoroutine(AnimateSpriteColor(topSprite, spriteMesh.color, newColor, .1f, .1f, colorAnimationCurve));
+            StartCoroutine(AnimateSpriteColor(topSprite, spriteMesh.color, newColor, colorLerpTime, colorLerpTime, colorAnimationCurve));
         }
 
     }
@@ -327,10 +326,11 @@ public class Block : MonoBehaviour {
     }
     private IEnumerator MoveNudgeRoutine(Vector3 m_target) {
         Vector3 target = m_target;
-        // Only the direction is kept; the nudge always reaches 0.1 units from the parent origin.
+        // Only the direction is kept; the nudge always reaches 0.1 units from the parent origin
+        // and returns there, even when it starts while an earlier nudge is still running.
         target = target.normalized * .1f;
 
-        Vector3 origin = pivot.transform.localPosition;
+        Vector3 origin = Vector3.zero;
         float duration = .2f;
         float journey = 0;
         while (journey <= duration) {

@@ -65,8 +65,8 @@ public class BlocksDirector : MonoBehaviour {
     private BlockList blocksInGame;
     /// <summary>
     /// Only these Add and Remove overloads raise OnContentChanged; inherited AddRange, Clear and
-    /// RemoveAll do not, so SetBlocksInGame and ResetGame never start or stop the game-over
-    /// counter.
+    /// RemoveAll do not, so SetBlocksInGame never starts or stops the game-over counter and
+    /// ResetGame stops it itself.
     /// </summary>
     private class BlockList : List<SliderBlock> {
         public event EventHandler OnContentChanged;
@@ -466,6 +466,10 @@ public class BlocksDirector : MonoBehaviour {
         Vector3 lastActivePos = mainBlock.BlockObject.transform.position;
 
 
+        // Marked before the wait, so a check that runs during it neither finds this chain again
+        // nor clears its trails.
+        blocksInChain.ForEach(b => b.Merging = true);
+
         yield return new WaitForSeconds(0.02f);
 
 
@@ -829,6 +833,7 @@ public class BlocksDirector : MonoBehaviour {
         }
 
         blocksInGame.Clear();
+        StopGameOverCounter();
     }
 
 

@@ -102,6 +102,8 @@ public class ButtonGeneric : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
             customEvents.Invoke(pointer);
 
+            hasPressed = false;
+
         }
 
 

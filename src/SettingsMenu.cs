@@ -55,9 +55,9 @@ public class SettingsMenu : MonoBehaviour {
 	{
 		CheckButtonsToDisableAndEnable();
 
+		settingsParent.SetActive(true);
 		settingsAnimation.clip = showSettings;
 		settingsAnimation.Play();
-		settingsParent.SetActive(true);
 	}
 
 	/// <summary>

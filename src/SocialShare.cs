@@ -67,7 +67,7 @@ public class SocialShare : MonoBehaviour
         {
             string url = null;
 
-            url = androidUrl;
+            url = Application.platform == RuntimePlatform.IPhonePlayer ? iosUrl : androidUrl;
 
             new NativeShare().AddFile(filePath).SetSubject("Mergs!").SetText("Can you beat my score in Mergs? " + url).Share();
         }

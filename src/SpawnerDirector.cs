@@ -50,12 +50,13 @@ public class SpawnerDirector : MonoBehaviour
             // excludes the upper bound.
             int value = (health >= 1 && health <= 7) ? health : Random.Range(1, 7);
             
-            // Spawn values are tracked in pairs. When the second of a pair matches the first, it
-            // is rerolled, and the list is cleared after every pair.
-            previouslySpawned.Add(value);
+            // Random spawn values are tracked in pairs. When the second of a pair matches the
+            // first, it is rerolled, and the list is cleared after every pair.
+            if (hasRandomHealth)
+            {
+                previouslySpawned.Add(value);
+            }
             
-            // When hasRandomHealth is false, the list is not cleared here, so values keep piling
-            // up until a random spawn checks the first two.
             if (previouslySpawned.Count > 1 && hasRandomHealth)
             {
             	if (previouslySpawned[0] == previouslySpawned[1])

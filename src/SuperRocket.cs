@@ -15,6 +15,8 @@ public class SuperRocket : MonoBehaviour
 
     public AudioSource rocketAudioSource;
 
+    private int rocketsInFlight;
+
     public void InitializeSuperRocket()
     {
         List<SliderBlock> possibleBlocksToBlowUp = new List<SliderBlock>();
@@ -35,13 +37,13 @@ public class SuperRocket : MonoBehaviour
             possibleBlocksToBlowUp.RemoveRange(3, possibleBlocksToBlowUp.Count - 3);
         }
         
+        rocketsInFlight = possibleBlocksToBlowUp.Count;
         foreach (var sliderBlock in possibleBlocksToBlowUp)
         {
             StartCoroutine(RocketSequence(sliderBlock));
         }
 
-        // Input stays disabled until a rocket sequence finishes; each of the three sequences
-        // re-enables it, so the first one to finish does so.
+        // Input stays disabled until the last rocket sequence finishes.
         uiDirector.DisableCanvasInput();
     }
 
@@ -65,7 +67,10 @@ public class SuperRocket : MonoBehaviour
         
         Destroy(rocketClone);
         
-        uiDirector.EnableCanvasInput();
+        if (--rocketsInFlight == 0)
+        {
+            uiDirector.EnableCanvasInput();
+        }
     }
 
     /// <summary>

@@ -642,6 +642,7 @@ public class UIDirector : MonoBehaviour
             t = new Texture2D(2, 2);
             t.LoadImage(bytes);
 
+            Destroy(rawScreenShotImage.texture);
             rawScreenShotImage.texture = t;
         }
     }

@@ -212,6 +212,18 @@ public class JobTests
             Assert.Equal(("InGame", "GameCanvas"), (g.Situation, g.Layers));
             Assert.InRange(g.Blocks, 2, 3);
             Assert.Contains("[analytics] GameStart", g.Log);
+
+            // The next game over's screenshot takes the place of the first, which is destroyed.
+            var first = g.UI.rawScreenShotImage.texture;
+            var b = g.P.Board();
+            int At(int r, int c) => r is >= 0 and < 5 && c is >= 0 and < 5 ? b[r, c] : 0;
+            foreach (var (r, c) in from r in Enumerable.Range(0, 5) from c in Enumerable.Range(0, 5) where b[r, c] == 0 select (r, c))
+            {
+                b[r, c] = Enumerable.Range(1, 6).First(h => h != At(r - 1, c) && h != At(r + 1, c) && h != At(r, c - 1) && h != At(r, c + 1));
+                g.S.mainDirector.SpawnNewBlock(false, b[r, c], Game.World("" + (char)('a' + c) + (5 - r)));
+            }
+            Assert.True(g.WaitUntil(() => g.Buttons == "Reset Home Share"), g.P.PrintScreen());
+            Assert.True(first == null && g.UI.rawScreenShotImage.texture != null);
         }
         else
         {
@@ -239,6 +251,20 @@ public class JobTests
         g.Do("press Pause", "press Reset");
         Assert.Contains("[ads] Show video -> Finished", g.Log);
         Assert.Equal(("InGame", "0", 3), (g.Situation, g.Score, g.Blocks));
+
+        // Pause was pressed before; a press and release while the buttons are disabled fires nothing.
+        g.UI.DisableButtons();
+        g.Do("press Pause");
+        Assert.Equal("InGame", g.Situation);
+
+        // Reset on a full board whose merge is still pending starts a game, not game over.
+        using var full = new Game("13524 24135 35241 41352 .5513", testMode: true);
+        full.S.mainDirector.spawnBlockHealth = 6;
+        full.Do("press Play");
+        full.S.mainDirector.timeScale = 0.1f;
+        full.Do("swipe a2 down", "press Pause", "press Reset", "wait 10");
+        Assert.Equal("InGame", full.Situation);
+        Assert.InRange(full.Blocks, 2, 3);
     }
 
     [Fact]
@@ -261,8 +287,10 @@ public class JobTests
     public void J11_SettingsSwitchesConsentAndLinks()
     {
         using var g = new Game();
+        g.S.settingsMenu.showSettings.length = 5;
         g.Do("press Settings");
         Assert.Equal(("SettingsMenu", "Settings MenuCanvas"), (g.Situation, g.Layers));
+        Assert.True(g.S.settingsMenu.settingsAnimation.isPlaying);
         Assert.Equal("Close Sound Music Vibration ConsentYes ConsentNo Facebook SignOut NoAds", g.Buttons);
         Assert.True(g.S.settingsMenu.GDPRCheckmarkYes.activeSelf);
         g.Do("press Sound", "press Music", "press Vibration", "press ConsentNo", "press Facebook");
@@ -406,6 +434,10 @@ public class JobTests
         Assert.Equal(board, again.Grid);
         again.Do("swipe c1 up");
         Assert.Equal(4, again.Cell("c4"));
+
+        // A restored board that holds a chain merges it once.
+        using var chain = new Game("..... ..... ..... ..... 222..");
+        Assert.Equal(("6", 1), (chain.Score, chain.Blocks));
     }
 
     [Fact]

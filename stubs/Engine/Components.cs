@@ -202,7 +202,7 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
-    /// <summary>Plays its clip for clip.length of game time; nothing moves.</summary>
+    /// <summary>Plays its clip for clip.length of game time, as Unity only on an active object; nothing moves.</summary>
     public class Animation : Behaviour
     {
         public AnimationClip clip;
@@ -211,6 +211,7 @@ namespace UnityEngine
         public bool isPlaying => Time.time < endTime;
         public bool Play()
         {
+            if (!gameObject.activeInHierarchy) return false;
             endTime = Time.time + (clip ? clip.length : 0);
             return true;
         }

@@ -216,7 +216,7 @@ namespace UnityEngine.UI.Extensions
 
 				var maxOffsetForPosition = offsetCurve.Evaluate(1 - reverseNormalzied);
 				var newOffset = maxOffset * maxOffsetForPosition * direction;
-				rt.anchoredPosition = new Vector3(newOffset, rt.position.y, rt.position.z);
+				rt.anchoredPosition = new Vector2(newOffset, rt.anchoredPosition.y);
 			}
 		}
 
@@ -237,6 +237,7 @@ namespace UnityEngine.UI.Extensions
 		public void SetContent(List<GameObject> contentObjects)
 		{
 			_contentScreens.Clear();
+			_positions.Clear();
 			contentObjects.ForEach((co) => {
 				_contentScreens.Add(new ContentScreen()
 				{
@@ -268,7 +269,7 @@ namespace UnityEngine.UI.Extensions
 			// set first as selected
 			SetCurrentScreen(0);
 			
-			_scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (_contentScreens.Count - 1);
+			_scroll_rect.horizontalNormalizedPosition = _contentScreens.Count > 1 ? (float)(_startingScreen - 1) / (_contentScreens.Count - 1) : 0;
 			
 			_containerSize = (int)_screensContainer.gameObject.GetComponent<RectTransform>().offsetMax.x;
 		}
