@@ -470,11 +470,11 @@ public class Scene01
         var button = Button(name, settings.transform, () => toggle(mute));
         mute = button.gameObject.AddComponent<T>();
         var image = button.symbolContent.GetComponent<Image>();
-        var fields = typeof(T);
-        fields.GetField("saveDataDirector").SetValue(mute, saveDataDirector);
-        fields.GetField("normalColor").SetValue(mute, Color.white);
-        fields.GetField("disabledColor").SetValue(mute, new Color(0.5f, 0.5f, 0.5f));
-        fields.GetField("symbolImage").SetValue(mute, image);
+        var type = typeof(T);
+        type.GetField("saveDataDirector").SetValue(mute, saveDataDirector);
+        type.GetField("normalColor").SetValue(mute, Color.white);
+        type.GetField("disabledColor").SetValue(mute, new Color(0.5f, 0.5f, 0.5f));
+        type.GetField("symbolImage").SetValue(mute, image);
         return mute;
     }
 

@@ -734,7 +734,7 @@ public class BlocksDirector : MonoBehaviour {
         bool foundFloor = false;
         bool foundBlock = false;
 
-        Vector3 phase = direction;
+        Vector3 step = direction;
 
 
         List<GameObject> foundObjectsList = new List<GameObject>();
@@ -755,7 +755,7 @@ public class BlocksDirector : MonoBehaviour {
             }
 
 
-            direction = phase + direction;
+            direction = step + direction;
 
         } //for loop i
 

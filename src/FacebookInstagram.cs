@@ -44,7 +44,7 @@ public class FacebookInstagram : MonoBehaviour {
         }
         else
         {
-            OpenInstragramAndroid(instaUrl, instaNativeAppUrl2);
+            OpenInstagramAndroid(instaUrl, instaNativeAppUrl2);
         }
     }
 
@@ -84,12 +84,12 @@ public class FacebookInstagram : MonoBehaviour {
     /// <summary>
     /// The flag is always false here, so the web URL is opened.
     /// </summary>
-    private void OpenInstagramIOS(string url, string fburl)
+    private void OpenInstagramIOS(string url, string instaUrl)
     {
-        bool fbInstalled = false;
-        if (fbInstalled)
+        bool instaInstalled = false;
+        if (instaInstalled)
         {
-            Application.OpenURL(fburl);
+            Application.OpenURL(instaUrl);
         }
         else
         {
@@ -97,7 +97,7 @@ public class FacebookInstagram : MonoBehaviour {
         }
     }
 
-    private void OpenInstragramAndroid(string url, string instaUrl)
+    private void OpenInstagramAndroid(string url, string instaUrl)
     {
         if (PackageAppCheck.CheckPackageAppIsPresent("com.instagram.android"))
         {

@@ -122,8 +122,8 @@ public class InputDirector : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     /// </summary>
     float AngleTo(Vector2 from, Vector2 to)
     {
-        Vector2 diference = from - to;
-        float result = Mathf.Atan2(diference.y, diference.x) * Mathf.Rad2Deg + 90;
+        Vector2 difference = from - to;
+        float result = Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg + 90;
         if (result < 0)
         {
             result = result + 360;

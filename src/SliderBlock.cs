@@ -150,14 +150,14 @@ public class SliderBlock {
 
     public void AddHealth()
     {
-        Block sliderBlock = BlockObject.GetComponent<Block>();
+        Block block = BlockObject.GetComponent<Block>();
 
         // Health is capped at 7, and a merge at 7 leaves it unchanged. The gradient comes from
         // Initialize.
         if (Health < 7)
         {
             Health++;
-            sliderBlock.UpdateHealth(Health, _currentBlockGradient);
+            block.UpdateHealth(Health, _currentBlockGradient);
         }
     }
 

@@ -59,19 +59,19 @@ public class SocialDirector : MonoBehaviour
             return;
         }
         
-        string leadeboardId = "";
+        string leaderboardId = "";
         
-        leadeboardId = "YOUR_LEADERBOARD_ID";
+        leaderboardId = "YOUR_LEADERBOARD_ID";
 
-        Social.ReportScore(score, leadeboardId, success =>
+        Social.ReportScore(score, leaderboardId, success =>
         {
             if (success)
             {
-                Debug.Log("Reported leaderboard: " + leadeboardId);
+                Debug.Log("Reported leaderboard: " + leaderboardId);
             }
             else
             {
-                Debug.Log("Failed to report leaderboard: " + leadeboardId);
+                Debug.Log("Failed to report leaderboard: " + leaderboardId);
             }
         });
     }

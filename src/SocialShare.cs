@@ -41,16 +41,16 @@ public class SocialShare : MonoBehaviour
         // ReadPixels must run after rendering ends, or the frame buffer may be incomplete.
         yield return new WaitForEndOfFrame();
 
-        Texture2D ss = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        ss.ReadPixels(new Rect(0f, 0f, (float) Screen.width, (float) Screen.height), 0, 0);
-        ss.Apply();
+        Texture2D screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        screenshot.ReadPixels(new Rect(0f, 0f, (float) Screen.width, (float) Screen.height), 0, 0);
+        screenshot.Apply();
 
         // The same file name is reused, so each capture overwrites the previous one.
         this.filePath = Path.Combine(Application.temporaryCachePath, "shared img.png");
-        File.WriteAllBytes(this.filePath, ss.EncodeToPNG());
+        File.WriteAllBytes(this.filePath, screenshot.EncodeToPNG());
 
         // To avoid memory leaks
-        Destroy(ss);
+        Destroy(screenshot);
 
         this.uiDirector.LoadGameOverScreenshot(this.filePath);
         

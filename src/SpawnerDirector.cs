@@ -35,12 +35,12 @@ public class SpawnerDirector : MonoBehaviour
 
         SliderBlock sliderBlock = null;
 
-        var floors = GetFreeFloors();
+        var freeFloors = GetFreeFloors();
 
-        if (floors.Any())
+        if (freeFloors.Any())
         {
             // An explicit position is used as given; otherwise a random free floor is picked.
-            var position = pos.HasValue ? pos.Value : floors[Random.Range(0, floors.Count)].transform.position;
+            var position = pos.HasValue ? pos.Value : freeFloors[Random.Range(0, freeFloors.Count)].transform.position;
             
             GameObject block = Instantiate(blockPrefab, position, gameObject.transform.rotation);
             

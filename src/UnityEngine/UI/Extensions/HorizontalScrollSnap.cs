@@ -206,15 +206,15 @@ namespace UnityEngine.UI.Extensions
 			{
 				var rt = cs.GameObject.transform.GetChild(0).GetComponent<RectTransform>();
 				var normalizedPosition = distance / _maxDistance;
-				var reverseNormalzied = 1 - (1 * normalizedPosition);
+				var reverseNormalized = 1 - (1 * normalizedPosition);
 				// Scale is 1 at distance 0 and minSize at _maxDistance. For example, minSize .4 at
 				// half of _maxDistance gives .6 × .5 + .4 = .7.
-				var modifiedScale = ((1 - minSize) * reverseNormalzied) + minSize;
+				var modifiedScale = ((1 - minSize) * reverseNormalized) + minSize;
 				var newScale = new Vector3(modifiedScale, modifiedScale, 1);
 
 				rt.localScale = newScale;
 
-				var maxOffsetForPosition = offsetCurve.Evaluate(1 - reverseNormalzied);
+				var maxOffsetForPosition = offsetCurve.Evaluate(1 - reverseNormalized);
 				var newOffset = maxOffset * maxOffsetForPosition * direction;
 				rt.anchoredPosition = new Vector2(newOffset, rt.anchoredPosition.y);
 			}
