@@ -219,7 +219,6 @@ public class Block : MonoBehaviour {
         if (blockHealth == 7) {
             newColor = crownColor;
         }
-        Color whiteColor = newColor.Darken(.3f);
 
 
         // Both tweens start from the mesh's current colour, so top sprites snap to that colour
@@ -232,8 +231,7 @@ public class Block : MonoBehaviour {
     }
 
     public Color GetCurrentColor() {
-        Color c = spriteMesh.color;
-        return c;
+        return spriteMesh.color;
     }
 
     /// <summary>

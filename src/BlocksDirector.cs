@@ -738,7 +738,6 @@ public class BlocksDirector : MonoBehaviour {
 
 
         List<GameObject> foundObjectsList = new List<GameObject>();
-        foundObjectsList.Clear();
 
 
         for (int i = 0; i < 5; i++) {
@@ -767,7 +766,7 @@ public class BlocksDirector : MonoBehaviour {
 
         for (int k = 0; k < foundObjectsList.Count; k++) {
 
-            Collider2D[] hitPosition = Physics2D.OverlapPointAll(foundObjectsList[k].gameObject.transform.position);
+            Collider2D[] hitPosition = Physics2D.OverlapPointAll(foundObjectsList[k].transform.position);
 
             for (int j = 0; j < hitPosition.Length; j++) {
 

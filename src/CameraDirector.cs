@@ -92,7 +92,7 @@ public class CameraDirector : MonoBehaviour
 
             // LerpUnclamped lets a curve that overshoots 1 carry the boom past the target before
             // it settles.
-            var camTest = cameraBoom.transform.position = Vector3.LerpUnclamped(origin,target, curvePercent);
+            cameraBoom.transform.position = Vector3.LerpUnclamped(origin,target, curvePercent);
             yield return null;
         }
     }
@@ -140,7 +140,7 @@ public class CameraDirector : MonoBehaviour
 
             float curvePercent = shakeAnimationCurve.Evaluate(percent);
 
-            var camTest = cameraBoom.transform.localPosition = Vector3.LerpUnclamped(origin, target, curvePercent);
+            cameraBoom.transform.localPosition = Vector3.LerpUnclamped(origin, target, curvePercent);
 
             yield return null;
         }

@@ -21,9 +21,7 @@ public class CrownsDispenser : MonoBehaviour {
     /// </summary>
     public void InitializeCrownsDispenser(Vector3 m_pos, int crownsAmount)
     {
-        Vector3 origin = uicamera.ScreenToWorldPoint(crownsTextParent.transform.position);
-
-        origin = crownsTextParent.transform.position;
+        Vector3 origin = crownsTextParent.transform.position;
         Vector3 target = m_pos;
 
         float dist = Vector3.Distance(origin, target);

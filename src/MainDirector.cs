@@ -184,17 +184,15 @@ public class MainDirector : MonoBehaviour {
             return "nothing is running";
         }
 
-        string runningNamesStr = _runningCoroutines
-                                        .Select(cr => cr.Name.ToString())
-                                        .Aggregate((n1, n2) => n1 + ";" + n2);
-        return runningNamesStr;
+        return _runningCoroutines
+                    .Select(cr => cr.Name.ToString())
+                    .Aggregate((n1, n2) => n1 + ";" + n2);
     }
 
     public bool AllowInput()
     {
         // Loading is not counted. Only move animations and start or tutorial spawning block input.
-        int allowInputCheck = GetRunningCoroutines(CoroutineName.AnimateMove) + GetRunningCoroutines(CoroutineName.StartRoutine);
-        return allowInputCheck == 0;
+        return GetRunningCoroutines(CoroutineName.AnimateMove) + GetRunningCoroutines(CoroutineName.StartRoutine) == 0;
     }
 
     /// <summary>
@@ -229,8 +227,6 @@ public class MainDirector : MonoBehaviour {
     private IEnumerator<WaitForSeconds> StartTutorialRoutine()
     {
         CoroutineItem coroutine = AddCoroutine(CoroutineName.StartRoutine);
-
-        List<Direction> noDirections = new List<Direction>();
 
         SliderBlock tutorialBlock = SpawnNewBlock(false, 1, new Vector3(-1.825f, -1.074999f, 0f));
         spawnerDirector.PlaySpawnAudio();
@@ -488,7 +484,7 @@ public class MainDirector : MonoBehaviour {
         {
             if (block != null)
             {
-                BlockToObserve blockToObserve = new BlockToObserve(block.gameObject, block.gameObject.transform.position);
+                BlockToObserve blockToObserve = new BlockToObserve(block, block.transform.position);
                 blocksList1.Add(blockToObserve);
             }
             else
@@ -503,7 +499,7 @@ public class MainDirector : MonoBehaviour {
         {
             foreach (BlockToObserve block in blocksList1)
             {
-                if (block.blockObject.gameObject == null || block.position != block.blockObject.gameObject.transform.position)
+                if (block.blockObject == null || block.position != block.blockObject.transform.position)
                 {
                     shouldGameOver = false;
                 }
@@ -699,9 +695,7 @@ public class MainDirector : MonoBehaviour {
 
     private void SaveBlocks()
     {
-        List<SliderBlock> blocksInGame = blocksDirector.GetBlocksInGame();
-
-        Memory.SaveBlocks(blocksInGame);
+        Memory.SaveBlocks(blocksDirector.GetBlocksInGame());
     }
 
     public int GetCrowns()
@@ -741,9 +735,7 @@ public class MainDirector : MonoBehaviour {
 
         uiDirector.SetCurrentScore(currentScore);
 
-        int highScore = saveData.HighScore;
-
-        uiDirector.SetHighScore(highScore);
+        uiDirector.SetHighScore(saveData.HighScore);
         
         SetCrowns(saveData.Crowns);
         

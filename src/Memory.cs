@@ -214,16 +214,12 @@ public class Memory
 
     private static string LoadFromICloud(string key)
     {
-        var value = string.Empty;
-
-        return value;
+        return string.Empty;
     }
 
     private static bool ICloudHasData(string key)
     {
-        var hasData = false;
-
-        return hasData;
+        return false;
     }
 }
 

@@ -59,9 +59,7 @@ public class SocialDirector : MonoBehaviour
             return;
         }
         
-        string leaderboardId = "";
-        
-        leaderboardId = "YOUR_LEADERBOARD_ID";
+        string leaderboardId = "YOUR_LEADERBOARD_ID";
 
         Social.ReportScore(score, leaderboardId, success =>
         {
@@ -78,11 +76,9 @@ public class SocialDirector : MonoBehaviour
     
     public void ReportAchievement(int index)
     {
-        string achievementString = "";
-
         // The index must be within achievementStringAndroid; an out-of-range index throws before
         // anything is reported.
-        achievementString = achievementStringAndroid[index];
+        string achievementString = achievementStringAndroid[index];
 
         // Progress 100 marks the achievement as fully unlocked in one call.
         Social.ReportProgress(achievementString, 100.0f, (bool success) => {

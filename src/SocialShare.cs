@@ -42,7 +42,7 @@ public class SocialShare : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         Texture2D screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        screenshot.ReadPixels(new Rect(0f, 0f, (float) Screen.width, (float) Screen.height), 0, 0);
+        screenshot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         screenshot.Apply();
 
         // The same file name is reused, so each capture overwrites the previous one.
@@ -65,9 +65,7 @@ public class SocialShare : MonoBehaviour
         // Sharing does nothing until a screenshot has been saved; filePath stays null before then.
         if (File.Exists(filePath))
         {
-            string url = null;
-
-            url = Application.platform == RuntimePlatform.IPhonePlayer ? iosUrl : androidUrl;
+            string url = Application.platform == RuntimePlatform.IPhonePlayer ? iosUrl : androidUrl;
 
             new NativeShare().AddFile(filePath).SetSubject("Mergs!").SetText("Can you beat my score in Mergs? " + url).Share();
         }

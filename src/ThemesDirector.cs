@@ -180,7 +180,7 @@ public class ThemesDirector : MonoBehaviour
 
         SetTheme(theme);
 
-        analyticsDirector.ReportThemeUnlock(theme.Id.ToString());
+        analyticsDirector.ReportThemeUnlock(theme.Id);
     }
 
     public void SelectedThemeChanged(int index)
@@ -201,8 +201,7 @@ public class ThemesDirector : MonoBehaviour
 
     public void SetTheme(int index)
     {
-        ColorTheme theme = themes[index];
-        SetTheme(theme);
+        SetTheme(themes[index]);
     }
 
     public void SetTheme(string themeId)
@@ -219,9 +218,7 @@ public class ThemesDirector : MonoBehaviour
         foreach (Image uiImage in uiImages)
         {
             // UI images use the board colour darkened by 0.12.
-            Color uiColor = ColorExtensions.Darken(theme.Board, 0.12f);
-
-            uiImage.color = uiColor;
+            uiImage.color = theme.Board.Darken(0.12f);
         }
         
         if (theme.unlocked)
@@ -251,7 +248,7 @@ public class ThemesDirector : MonoBehaviour
 
     void SetBoardColors(Color color)
     {
-        boardDirector.GetComponent<BoardDirector>().GetBoard().GetComponent<SpriteRenderer>().color = color;
+        boardDirector.GetBoard().GetComponent<SpriteRenderer>().color = color;
     }
 
     void SetBackgroundTexture(int index)

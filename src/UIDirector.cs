@@ -634,16 +634,14 @@ public class UIDirector : MonoBehaviour
     /// </summary>
     public void LoadGameOverScreenshot(string m_filePath)
     {
-        Texture2D t = null;
-
         if(File.Exists(m_filePath))
         {
             var bytes = File.ReadAllBytes(m_filePath);
-            t = new Texture2D(2, 2);
-            t.LoadImage(bytes);
+            Texture2D texture = new Texture2D(2, 2);
+            texture.LoadImage(bytes);
 
             Destroy(rawScreenShotImage.texture);
-            rawScreenShotImage.texture = t;
+            rawScreenShotImage.texture = texture;
         }
     }
 

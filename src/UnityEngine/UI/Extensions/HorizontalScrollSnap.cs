@@ -206,7 +206,7 @@ namespace UnityEngine.UI.Extensions
 			{
 				var rt = cs.GameObject.transform.GetChild(0).GetComponent<RectTransform>();
 				var normalizedPosition = distance / _maxDistance;
-				var reverseNormalized = 1 - (1 * normalizedPosition);
+				var reverseNormalized = 1 - normalizedPosition;
 				// Scale is 1 at distance 0 and minSize at _maxDistance. For example, minSize .4 at
 				// half of _maxDistance gives .6 × .5 + .4 = .7.
 				var modifiedScale = ((1 - minSize) * reverseNormalized) + minSize;
