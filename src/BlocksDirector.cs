@@ -192,12 +192,16 @@ public class BlocksDirector : MonoBehaviour {
     }
 
 
+    /// <summary>
+    /// Returns the live list itself, so callers that change it skip OnContentChanged.
+    /// </summary>
     public List<SliderBlock> GetBlocksInGame() {
         return blocksInGame;
     } 
 
     /// <summary>
-    /// Returns the live list itself, so callers that change it skip OnContentChanged.
+    /// Existing blocks are destroyed before the list is replaced so no orphaned objects stay in the
+    /// scene.
     /// </summary>
     public void SetBlocksInGame(List<SliderBlock> blocks) {
         //kill off any existing blocks
@@ -227,10 +231,6 @@ public class BlocksDirector : MonoBehaviour {
         _checkingQueue--;
     }
 
-    /// <summary>
-    /// Existing blocks are destroyed before the list is replaced so no orphaned objects stay in the
-    /// scene.
-    /// </summary>
     bool CheckingQueued() {
         return _checkingQueue > 0;
     }
