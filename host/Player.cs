@@ -106,10 +106,10 @@ public class Player
     string Touch(string cell, string direction)
     {
         if (!Cell(cell.ToLowerInvariant(), out Vector3 world)) return "no cell '" + cell + "' (a1 bottom-left … e5 top-right)";
+        var blocks = Scene.blocksDirector;
         var steps = new Dictionary<string, Vector3>
         {
-            { "up", new Vector3(0, 1.075f) }, { "down", new Vector3(0, -1.075f) },
-            { "left", new Vector3(-0.9125f, 0) }, { "right", new Vector3(0.9125f, 0) }
+            { "up", blocks.offsetUp }, { "down", blocks.offsetDown }, { "left", blocks.offsetLeft }, { "right", blocks.offsetRight }
         };
         Vector3 step = Vector3.zero;
         if (direction != null && !steps.TryGetValue(direction, out step)) return "no direction '" + direction + "' (up, down, left, right)";
